@@ -457,12 +457,12 @@ namespace Weltavex
             if (_collisionCountIndex == _collisionCount - 1)
             {
                 _spawnTextFlag = Random.Range(0f, 1f) < _currTextChance;
-                // With no Void pieces unlocked, text is forced in Traditional/Immersion modes and
+                // With no Void pieces unlocked, text is forced in Normal/Immersion modes and
                 // suppressed in the others.
                 if (PiecesManager.UnlockedPieceDic[GameManager.ThemeEnum.Void].Count == 0)
                 {
                     // 没有解锁文字时，生成教程文字
-                    if (GameManager.CurrGameType == GameManager.GameTypeEnum.Traditional ||
+                    if (GameManager.CurrGameType == GameManager.GameTypeEnum.Normal ||
                         GameManager.CurrGameType == GameManager.GameTypeEnum.Immersion)
                     {
                         _spawnTextFlag = true;

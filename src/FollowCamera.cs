@@ -46,12 +46,12 @@ namespace Weltavex
             }
         }
 
-        private void Shake(float strength)
+        public void Shake(float strength)
         {
             _cam.DOShakePosition(GameManager.Instance.endDuration, strength, 50, 180, false, true).SetUpdate(true);
         }
 
-        private void ShakeEndCallback()
+        public void ShakeEndCallback()
         {
             // Stopping the shake alone would leave the camera offset, so its local position is
             // restored.

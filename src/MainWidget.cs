@@ -164,9 +164,9 @@ namespace Weltavex
 		}
 
 		void SettingsClicked() {
-			// Menu buttons act only while the game is in the Main status, so clicks during play or
+			// Menu buttons act only while the game is in the Idle status, so clicks during play or
 			// a transition are ignored.
-			if (GameManager.CurrStatus == GameManager.GameStatus.Main) {
+			if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle) {
 				UIManager.CurrWidget = UIManager.WidgetEnum.setting;
 				SettingWidget.Instance.Open();
 				Close();
@@ -191,7 +191,7 @@ namespace Weltavex
 		}
 
 		void MusicBtnClicked() {
-			if (GameManager.CurrStatus == GameManager.GameStatus.Main) {
+			if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle) {
 				UIManager.CurrWidget = UIManager.WidgetEnum.music;
 				MusicWidget.Instance.Open();
 				Close();
@@ -199,7 +199,7 @@ namespace Weltavex
 		}
 
 		void PostcardBtnClicked() {
-			if (GameManager.CurrStatus == GameManager.GameStatus.Main) {
+			if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle) {
 				UIManager.CurrWidget = UIManager.WidgetEnum.postcard;
 				BookWidget.Instance.Open();
 				Close();
@@ -211,7 +211,7 @@ namespace Weltavex
 		}
 
 		void StartClicked() {
-			if (GameManager.CurrStatus == GameManager.GameStatus.Main) {
+			if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle) {
 				_startBtnAnim.Play("Click");
 				GameManager.Game(GameManager.GameTypeEnum.Normal);
                 AudioManager.PlayStart();
@@ -219,7 +219,7 @@ namespace Weltavex
 		}
 
 		void ZenClicked() {
-			if (GameManager.CurrStatus == GameManager.GameStatus.Main) {
+			if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle) {
 				UIManager.CurrWidget = UIManager.WidgetEnum.zen;
 				ZenWidget.Instance.Open();
 				Close();
