@@ -133,7 +133,7 @@ namespace Weltavex {
 				if (_itemList[i].theme == GameManager.ThemeEnum.EX) {
 					_itemList[i].go.SetActive(unlockFlag);
 				}
-				CanvasGroup cg = _itemList[i].go.GetComponentInChildren<CanvasGroup>();
+				CanvasGroup cg = _itemList[i].go.GetComponentInChildren<CanvasGroup>(true);
 				cg.interactable = unlockFlag;
 				_itemList[i].itemList[0].border.SetActive(unlockFlag);
 				_itemList[i].itemList[1].border.SetActive(unlockFlag);

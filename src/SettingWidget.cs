@@ -160,7 +160,7 @@ namespace Weltavex
             qualityToggle.GetComponentInChildren<Text>().fontSize = size1;
             performanceToggle.GetComponentInChildren<Text>().fontSize = size1;
             colorSettingButton.GetComponentInChildren<Text>().fontSize = size2;
-            restoreButton.GetComponentInChildren<Text>().fontSize = size2;
+            restoreButton.GetComponentInChildren<Text>(true).fontSize = size2;
         }
         private void ColorSettingClicked()
         {
