@@ -600,7 +600,7 @@ namespace Weltavex
         }
 
         /// <summary>
-        /// Moves through the unlocked themes below Hope and wraps from the last to the first. This
+        /// Moves through the unlocked themes up to Hope and wraps from the last to the first. This
         /// assumes the current theme is in that list.
         /// </summary>
         public static void NextTheme()
@@ -648,7 +648,7 @@ namespace Weltavex
         }
 
         /// <summary>
-        /// Returns backdrop themes up to the last unlocked one and below Hope, in backgroundArr
+        /// Returns backdrop themes up to the last unlocked one and no later than Hope, in backgroundArr
         /// order. NextTheme and PrevTheme compare by enum value, so this order must match enum
         /// order.
         /// </summary>
@@ -659,7 +659,7 @@ namespace Weltavex
             {
                 if (RenderManager.Instance.backgroundArr[i].theme <=
                     PiecesManager.LastUnlockedTheme && RenderManager.Instance.backgroundArr[i]
-                    .theme < GameManager.ThemeEnum.Hope)
+                    .theme <= GameManager.ThemeEnum.Hope)
                 {
                     list.Add(RenderManager.Instance.backgroundArr[i].theme);
                 }
