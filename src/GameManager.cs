@@ -154,6 +154,8 @@ namespace Weltavex
             ShowTouchGuide = type == GameTypeEnum.TouchGuide;
             Score = 0;
             SingleVoyage = 0f;
+            // Tells the game screen too: its exit button shows only while paused.
+            Pause = false;
             AudioManager.PlayFlightMusic(type);
             CurrStatus = GameStatusEnum.Gaming;
         }
