@@ -86,6 +86,8 @@ namespace Weltavex.Player
             BuildAudio();
 
             var spawner = Add<CollisionSpawner>("CollisionSpawner", null);
+            // Beyond the fog's normal end (190), and far enough past nearestSpawnZ for the pre-spawn.
+            spawner.spawnZForward = 250f;
             // The touch guide: an up move, a down move, then a left and a right roll through gaps
             // centred where the craft flies.
             spawner.guideCollisionArr = new[] { Guide(2f, 0f), Guide(0f, 0f), Guide(0f, 60f), Guide(0f, -30f) };
@@ -307,6 +309,7 @@ namespace Weltavex.Player
             }
 
             Transform particles = Go("Particles", follow).transform;
+            ParticleSystem dust = Particle("Dust", particles), stars = Particle("Stars", particles), snow = Particle("Snow", particles);
             var render = Add<RenderManager>("RenderManager", null);
             render.backgroundArr = backgrounds.ToArray();
             render.CFGArr = new[]
@@ -317,14 +320,10 @@ namespace Weltavex.Player
             };
             render.particleCFGArr = new[]
             {
-                ThemeParticles(Particle("Dust", particles), Theme.Void),
-                ThemeParticles(Particle("Stars", particles), Theme.Hope),
-                ThemeParticles(Particle("Snow", particles), Theme.Immersion),
-                new RenderManager.ParticleCFG
-                {
-                    basedOnMusic = true, music = new[] { Track.EX1, Track.EX2 }, theme = new Theme[0],
-                    particleArr = new[] { Particle("Rain", particles) },
-                },
+                ThemeParticles(dust, Theme.Void), ThemeParticles(stars, Theme.Hope), ThemeParticles(snow, Theme.Immersion),
+                // In a flight the track picks them: each track its theme's, and rain for EX.
+                MusicParticles(dust, Track.Void1, Track.Void2), MusicParticles(stars, Track.Hope1, Track.Hope2),
+                MusicParticles(snow, Track.Immersion1, Track.Immersion2), MusicParticles(Particle("Rain", particles), Track.EX1, Track.EX2),
             };
             // Red, orange, yellow, green, cyan, blue, purple, white: two ends of each slot's range.
             float[,] c =
@@ -361,6 +360,11 @@ namespace Weltavex.Player
         static RenderManager.ParticleCFG ThemeParticles(ParticleSystem particle, Theme theme)
         {
             return new RenderManager.ParticleCFG { theme = new[] { theme }, music = new Track[0], particleArr = new[] { particle } };
+        }
+
+        static RenderManager.ParticleCFG MusicParticles(ParticleSystem particle, params Track[] music)
+        {
+            return new RenderManager.ParticleCFG { basedOnMusic = true, theme = new Theme[0], music = music, particleArr = new[] { particle } };
         }
 
         // ---- the canvas and its widgets ----
