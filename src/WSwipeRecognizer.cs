@@ -5,29 +5,20 @@ namespace Weltavex
 {
     /// <summary>
     /// Recognizes a swipe: fingersRequired fingers go down together and move at least
-    /// minimumMovement pixels within minimumDuration..maximumDuration seconds. Its direction is
-    /// the larger of the horizontal and vertical movement (LEFT toward smaller x, DOWN toward
-    /// smaller y).
+    /// minimumMovement pixels within minimumDuration..maximumDuration seconds, recognized when they
+    /// lift. Its direction is the larger of the horizontal and vertical movement (LEFT toward
+    /// smaller x, DOWN toward smaller y). touchMode, autoReset and isActive are accepted, but only
+    /// false (the one caller's choice) is supported.
     /// </summary>
     public class WSwipeRecognizer<T> : WInputController.Recognizer where T : WSwipeData, new()
     {
         private Action<T> _recognizeCallback;
-        // True: recognized while the fingers are down, as soon as the swipe is long enough.
-        // False: recognized when they lift.
-        private bool _touchMode;
-        // In touch mode, a recognized swipe starts a new one from where the fingers are.
-        private bool _autoReset;
         private int _fingersRequired;
         private float _minimumDuration;
         private float _maximumDuration;
         private float _minimumMovement;
-        // True: the fingers must still be moving when recognized (a flick). False: a swipe that
-        // has stopped before lifting counts too.
-        private bool _isActive;
 
         private bool _trackFlag;
-        private bool _recognizedFlag;
-        private bool _movingFlag;
         private Vector2 _startPos;
         private Vector2 _currPos;
         private float _startTS;
@@ -41,13 +32,10 @@ namespace Weltavex
         {
             WSwipeRecognizer<T> recognizer = new WSwipeRecognizer<T>();
             recognizer._recognizeCallback = recognizeCallback;
-            recognizer._touchMode = touchMode;
-            recognizer._autoReset = autoReset;
             recognizer._fingersRequired = fingersRequired;
             recognizer._minimumDuration = minimumDuration;
             recognizer._maximumDuration = maximumDuration;
             recognizer._minimumMovement = minimumMovement;
-            recognizer._isActive = isActive;
             WInputController.Add(recognizer);
             return recognizer;
         }
@@ -66,7 +54,6 @@ namespace Weltavex
         {
             int downCount = 0;
             bool beganFlag = false;
-            bool movedFlag = false;
             Vector2 sum = Vector2.zero;
             for (int i = 0; i < touches.Length; i++)
             {
@@ -76,7 +63,6 @@ namespace Weltavex
                     downCount++;
                 }
                 beganFlag |= phase == TouchPhase.Began;
-                movedFlag |= phase == TouchPhase.Moved;
                 sum += touches[i].position;
             }
 
@@ -86,7 +72,6 @@ namespace Weltavex
                 if (beganFlag && downCount == _fingersRequired)
                 {
                     _trackFlag = true;
-                    _recognizedFlag = false;
                     _startPos = sum / touches.Length;
                     _currPos = _startPos;
                     _startTS = Time.unscaledTime;
@@ -101,35 +86,11 @@ namespace Weltavex
                 return;
             }
             _currPos = sum / touches.Length;
-            if (movedFlag)
-            {
-                _movingFlag = true;
-            }
-            else if (downCount == _fingersRequired)
-            {
-                _movingFlag = false;
-            }
 
-            if (downCount == _fingersRequired)
-            {
-                if (_touchMode && !_recognizedFlag && Check())
-                {
-                    Fire();
-                    if (_autoReset)
-                    {
-                        _startPos = _currPos;
-                        _startTS = Time.unscaledTime;
-                    }
-                    else
-                    {
-                        _recognizedFlag = true;
-                    }
-                }
-            }
-            else
+            if (downCount != _fingersRequired)
             {
                 // A finger lifted: the swipe is over.
-                if (!_touchMode && Check())
+                if (Check())
                 {
                     Fire();
                 }
@@ -142,8 +103,7 @@ namespace Weltavex
             float duration = Time.unscaledTime - _startTS;
             return (_currPos - _startPos).magnitude >= _minimumMovement &&
                    duration >= _minimumDuration &&
-                   duration <= _maximumDuration &&
-                   (!_isActive || _movingFlag);
+                   duration <= _maximumDuration;
         }
 
         private void Fire()

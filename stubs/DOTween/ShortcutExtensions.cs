@@ -73,7 +73,7 @@ namespace DG.Tweening
             return Float(target, () => target.anchoredPosition.y, v =>
             {
                 Vector2 a = target.anchoredPosition;
-                a.y = snapping ? Snap(v) : v;
+                a.y = v;
                 target.anchoredPosition = a;
             }, endValue, duration);
         }
@@ -101,8 +101,6 @@ namespace DG.Tweening
             });
         }
 
-        static float Snap(float v) { return (float)System.Math.Round(v); }
-
         // An angle difference brought into -180..180 (-180 stays -180).
         static float Half(float a)
         {
@@ -112,8 +110,9 @@ namespace DG.Tweening
         }
 
         // Shakes the local position through random offsets (vibrato per second), shrinking to
-        // nothing over the duration when fadeOut, and ends back at the start position (each offset
-        // takes a fresh random direction; randomness is not used).
+        // nothing over the duration, and ends back at the start position (each offset takes a fresh
+        // random direction). randomness, snapping and fadeOut are not used: the one caller fades
+        // out, unsnapped.
         public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10,
             float randomness = 90f, bool snapping = false, bool fadeOut = true)
         {
@@ -123,14 +122,12 @@ namespace DG.Tweening
                 int n = Mathf.Max(2, Mathf.RoundToInt(vibrato * duration));
                 Vector3[] offsets = new Vector3[n + 1];
                 for (int k = 1; k < n; k++)
-                    offsets[k] = Random.insideUnitSphere.normalized * (strength * (fadeOut ? 1f - (float)k / n : 1f));
+                    offsets[k] = Random.insideUnitSphere.normalized * (strength * (1f - (float)k / n));
                 return p =>
                 {
                     float x = Mathf.Clamp01(p) * n;
                     int k = Mathf.Min((int)x, n - 1);
-                    Vector3 v = start + offsets[k] + (offsets[k + 1] - offsets[k]) * (x - k);
-                    if (snapping) v = new Vector3(Snap(v.x), Snap(v.y), Snap(v.z));
-                    target.localPosition = v;
+                    target.localPosition = start + offsets[k] + (offsets[k + 1] - offsets[k]) * (x - k);
                 };
             });
             return t.SetEase(Ease.Linear);
@@ -142,9 +139,9 @@ namespace DG.Tweening
             return DOTween.KillTarget(target, complete);
         }
 
-        public static int DOKill(this Material target, bool complete = false)
+        public static int DOKill(this Material target)
         {
-            return DOTween.KillTarget(target, complete);
+            return DOTween.KillTarget(target, false);
         }
     }
 }

@@ -5,7 +5,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Incremental }
 
     public enum RotateMode { Fast, LocalAxisAdd }
 
@@ -46,7 +46,6 @@ namespace DG.Tweening
 
         float Param(int loop, float f)
         {
-            if (loopType == LoopType.Yoyo) return Easing.Eval(ease, loop % 2 == 1 ? 1f - f : f);
             if (loopType == LoopType.Incremental && this is Tweener) return loop + Easing.Eval(ease, f);
             return Easing.Eval(ease, f);
         }

@@ -42,12 +42,11 @@ namespace GameDataEditor
             return new Dictionary<string, object> { { key, value } };
         }
 
-        // Copies other's entries into dict; an existing key is replaced only when overwrite is true.
+        // Copies other's entries into dict, replacing existing keys (every caller passes overwrite true).
         public static void Merge(this Dictionary<string, object> dict, bool overwrite, Dictionary<string, object> other)
         {
             if (other == null) return;
-            foreach (KeyValuePair<string, object> pair in other)
-                if (overwrite || !dict.ContainsKey(pair.Key)) dict[pair.Key] = pair.Value;
+            foreach (KeyValuePair<string, object> pair in other) dict[pair.Key] = pair.Value;
         }
 
         // The schema a generated class belongs to: its class name without the "GDE" prefix and "Data" suffix (GDEPieceData -> "Piece").

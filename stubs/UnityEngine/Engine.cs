@@ -346,7 +346,7 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static Object Instantiate(Object original, Transform parent, bool hasPose, Vector3 pos, Quaternion rot, bool worldStays)
+        internal static Object Instantiate(Object original)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?._go;
@@ -360,17 +360,8 @@ namespace UnityEngine
                     CopyFields(from, kv.Value, map);
 
             Transform t = copy._transform;
-            if (parent is object && !parent._destroyed) t.Link(parent);
-            if (hasPose)
-            {
-                t.position = pos;
-                t.rotation = rot;
-            }
-            else if (worldStays)
-            {
-                t.position = src._transform.position;
-                t.rotation = src._transform.rotation;
-            }
+            t.position = src._transform.position;
+            t.rotation = src._transform.rotation;
 
             if (!Building && copy.activeInHierarchy) Activate(Subtree(copy, false));
             return original is GameObject ? copy : map[original];

@@ -7,9 +7,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; internal set; }
         public Vector2 position { get; internal set; }
-        public Vector2 deltaPosition { get; internal set; }
         public TouchPhase phase { get; internal set; }
     }
 
@@ -57,17 +55,14 @@ namespace UnityEngine
             foreach (int id in s_heldOrder)
             {
                 Vector2 p = s_held[id];
-                var t = new Touch { fingerId = id, position = p, phase = TouchPhase.Began };
+                var t = new Touch { position = p, phase = TouchPhase.Began };
                 if (s_last.TryGetValue(id, out Vector2 old))
-                {
                     t.phase = old == p ? TouchPhase.Stationary : TouchPhase.Moved;
-                    t.deltaPosition = p - old;
-                }
                 list.Add(t);
             }
             foreach (int id in s_lastOrder)
                 if (!s_held.ContainsKey(id))
-                    list.Add(new Touch { fingerId = id, position = s_last[id], phase = TouchPhase.Ended });
+                    list.Add(new Touch { position = s_last[id], phase = TouchPhase.Ended });
             s_touches = list.ToArray();
             s_last.Clear();
             foreach (KeyValuePair<int, Vector2> kv in s_held) s_last[kv.Key] = kv.Value;

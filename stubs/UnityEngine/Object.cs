@@ -15,7 +15,6 @@ namespace UnityEngine
 
         internal static bool IsNull(Object o) => o is null || o._destroyed;
 
-        public static implicit operator bool(Object o) => !IsNull(o);
         public static bool operator ==(Object a, Object b)
         {
             bool an = IsNull(a), bn = IsNull(b);
@@ -37,15 +36,7 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object =>
-            (T)Engine.Instantiate(original, null, false, default, default, true);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-            (T)Engine.Instantiate(original, parent, false, default, default, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Engine.Instantiate(original, parent, false, default, default, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Engine.Instantiate(original, null, true, position, rotation, true);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Engine.Instantiate(original, parent, true, position, rotation, true);
+            (T)Engine.Instantiate(original);
 
         /// Plain copy for objects that are neither GameObjects nor components (materials and the like).
         internal virtual Object CloneAsset()
@@ -73,11 +64,6 @@ namespace UnityEngine
             _transform = (Transform)Engine.NewComponent(typeof(Transform), this);
             _components.Add(_transform);
             Engine.Register(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform => _transform;
@@ -151,43 +137,6 @@ namespace UnityEngine
             foreach (Transform child in t._children)
                 if (includeInactive || child._go._activeSelf) Collect(child, includeInactive, list);
         }
-
-        /// Finds an active object by name, or by path when the name holds '/'.
-        public static GameObject Find(string name)
-        {
-            if (name.Contains('/'))
-            {
-                string path = name.TrimStart('/');
-                int cut = path.IndexOf('/');
-                string first = cut < 0 ? path : path.Substring(0, cut);
-                foreach (GameObject root in Engine.Roots)
-                {
-                    if (root.name != first || !root._activeSelf) continue;
-                    Transform t = cut < 0 ? root._transform : root._transform.Find(path.Substring(cut + 1));
-                    if (t != null && t._go.activeInHierarchy) return t._go;
-                }
-                return null;
-            }
-            foreach (GameObject root in Engine.Roots)
-            {
-                if (!root._activeSelf) continue;
-                GameObject hit = FindActive(root._transform, name);
-                if (hit != null) return hit;
-            }
-            return null;
-        }
-
-        static GameObject FindActive(Transform t, string name)
-        {
-            if (t._go.name == name) return t._go;
-            foreach (Transform child in t._children)
-            {
-                if (!child._go._activeSelf) continue;
-                GameObject hit = FindActive(child, name);
-                if (hit != null) return hit;
-            }
-            return null;
-        }
     }
 
     public class Component : Object
@@ -236,15 +185,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -41,7 +41,6 @@ namespace UnityEngine
         }
 
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         /// World scale as the product of the local scales up the chain (rotation ignored).
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
@@ -66,8 +65,6 @@ namespace UnityEngine
             get { return _parent; }
             set { SetParent(value, true); }
         }
-
-        public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -135,8 +132,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        internal RectTransform() { }
-
         /// The local x and y (anchors are not modelled).
         public Vector2 anchoredPosition
         {

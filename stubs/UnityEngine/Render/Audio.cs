@@ -28,13 +28,6 @@ namespace UnityEngine
 
         public bool isPlaying { get { Advance(); return _playing; } }
 
-        /// Seconds into the clip.
-        public float time
-        {
-            get { Advance(); return _time; }
-            set { Advance(); _time = Math.Max(0f, value); }
-        }
-
         /// Starts over if playing, else starts from time (0 after Stop).
         public void Play()
         {
@@ -48,7 +41,7 @@ namespace UnityEngine
         public void Stop() { _playing = false; _time = 0f; }
 
         /// A sound effect over whatever plays; nothing to hear here.
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+        public void PlayOneShot(AudioClip clip) { }
 
         // Sound runs on real time, so it goes on while timeScale is 0.
         static float Now => Time.unscaledTime;

@@ -26,13 +26,10 @@ namespace UnityEngine
         [SerializeField] GradientColorKey[] _colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         [SerializeField] GradientAlphaKey[] _alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public GradientColorKey[] colorKeys { get { return (GradientColorKey[])_colorKeys.Clone(); } set { _colorKeys = (GradientColorKey[])value.Clone(); } }
-        public GradientAlphaKey[] alphaKeys { get { return (GradientAlphaKey[])_alphaKeys.Clone(); } set { _alphaKeys = (GradientAlphaKey[])value.Clone(); } }
-
         public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
         {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
+            _colorKeys = (GradientColorKey[])colorKeys.Clone();
+            _alphaKeys = (GradientAlphaKey[])alphaKeys.Clone();
         }
     }
 }

@@ -33,7 +33,6 @@ namespace UnityEngine
     {
         readonly Dictionary<int, Color> _colors = new Dictionary<int, Color>();
         readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
-        readonly Dictionary<int, Texture> _textures = new Dictionary<int, Texture>();
 
         public Shader shader { get; set; }
 
@@ -46,15 +45,13 @@ namespace UnityEngine
             shader = source.shader;
             foreach (var kv in source._colors) _colors[kv.Key] = kv.Value;
             foreach (var kv in source._floats) _floats[kv.Key] = kv.Value;
-            foreach (var kv in source._textures) _textures[kv.Key] = kv.Value;
+            mainTexture = source.mainTexture;
         }
 
         internal override Object CloneAsset() => new Material(this) { name = name + "(Clone)" };
 
-        /// The "_Color" property.
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         /// The "_MainTex" property.
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public Texture mainTexture { get; set; }
 
         // A property never set reads as zero (clear, 0, null).
         public Color GetColor(int id) => _colors.TryGetValue(id, out Color c) ? c : default;
@@ -66,9 +63,6 @@ namespace UnityEngine
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public void SetFloat(int id, float value) { _floats[id] = value; }
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-
-        public Texture GetTexture(string name) => _textures.TryGetValue(Shader.PropertyToID(name), out Texture t) ? t : null;
-        public void SetTexture(string name, Texture value) { _textures[Shader.PropertyToID(name)] = value; }
     }
 
     /// Shaders are never compiled here, so there is nothing to warm up.

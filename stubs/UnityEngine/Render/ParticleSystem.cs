@@ -21,13 +21,11 @@ namespace UnityEngine
         /// Only while its object is active.
         public bool isPlaying => _playing && gameObject.activeInHierarchy;
 
-        // Like Unity, these act on the child systems too unless told otherwise.
-        public void Play(bool withChildren = true) { foreach (ParticleSystem p in Family(withChildren)) p._playing = true; }
-        public void Stop(bool withChildren = true) { foreach (ParticleSystem p in Family(withChildren)) p._playing = false; }
+        // Like Unity, these act on the child systems too.
+        public void Play() { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p._playing = true; }
+        public void Stop() { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p._playing = false; }
         /// Removes the live particles; there are none here.
-        public void Clear(bool withChildren = true) { }
-
-        ParticleSystem[] Family(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+        public void Clear() { }
 
         public struct MainModule
         {
@@ -61,7 +59,6 @@ namespace UnityEngine
             public float constantMin, constantMax;
             public MinMaxCurve(float constant) { constantMin = constantMax = constant; }
             public MinMaxCurve(float min, float max) { constantMin = min; constantMax = max; }
-            public float constant { get { return constantMax; } set { constantMin = constantMax = value; } }
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Random (no Unity here): a seedable generator over System.Random.
-using System;
 
 namespace UnityEngine
 {

@@ -7,8 +7,6 @@ namespace UnityEngine
         // Whether _material is this renderer's own copy.
         bool _own;
 
-        [field: SerializeField] public bool enabled { get; set; } = true;
-
         /// The material shared with whatever else uses it.
         public Material sharedMaterial { get { return _material; } set { _material = value; _own = false; } }
 

@@ -1,15 +1,11 @@
-// Stand-in for Unity's Texture, Texture2D and Sprite (no Unity here): placeholder art with a name and a size, no pixels.
+// Stand-in for Unity's Texture, Texture2D and Sprite (no Unity here): placeholder art with a name, no pixels.
 namespace UnityEngine
 {
-    public class Texture : Object
-    {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     /// Unity makes sprites with Sprite.Create; the stand-in's player makes them with new Sprite { name = ... }.

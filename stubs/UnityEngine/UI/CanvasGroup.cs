@@ -8,10 +8,8 @@ namespace UnityEngine
         public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
 
-        // True when every group on t and its parents passes the test; a group that ignores its
-        // parents ends the walk.
+        // True when every group on t and its parents passes the test.
         internal static bool AllAbove(Transform t, Func<CanvasGroup, bool> test)
         {
             for (; t != null; t = t.parent)
@@ -19,7 +17,6 @@ namespace UnityEngine
                 var group = t.GetComponent<CanvasGroup>();
                 if (group == null) continue;
                 if (!test(group)) return false;
-                if (group.ignoreParentGroups) break;
             }
             return true;
         }

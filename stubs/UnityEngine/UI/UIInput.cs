@@ -29,8 +29,8 @@ namespace UnityEngine.EventSystems
             var toggle = go.GetComponent<Toggle>();
             if (toggle != null)
             {
-                // A toggle that is on in a group that must keep one on stays on.
-                bool keepOn = toggle.isOn && toggle.group != null && !toggle.group.allowSwitchOff;
+                // A toggle that is on in a group stays on (no group here allows switching off).
+                bool keepOn = toggle.isOn && toggle.group != null;
                 if (!keepOn) toggle.isOn = !toggle.isOn;
                 received = true;
             }

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
         List<UnityAction> _calls;
 
         public void AddListener(UnityAction call) { (_calls ??= new List<UnityAction>()).Add(call); }
-        public void RemoveListener(UnityAction call) { _calls?.Remove(call); }
         public void RemoveAllListeners() { _calls?.Clear(); }
 
         // Runs over a snapshot, so listeners added or removed during the call take effect next time.
@@ -30,8 +29,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> _calls;
 
         public void AddListener(UnityAction<T0> call) { (_calls ??= new List<UnityAction<T0>>()).Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { _calls?.Remove(call); }
-        public void RemoveAllListeners() { _calls?.Clear(); }
 
         public void Invoke(T0 arg0)
         {
