@@ -65,8 +65,7 @@ namespace Weltavex.Player
 
             Add<GameManager>("GameManager", null);
             Add<WInputController>("WInputController", null);
-            // No WTimerManager here: it makes its own object on first use and keeps it across loads,
-            // and a second one would run every timer twice.
+            Add<WTimerManager>("WTimerManager", null);
 
             var plane = Add<PlaneController>("Plane", null);
             var sphere = plane.gameObject.AddComponent<SphereCollider>();

@@ -6,8 +6,9 @@ namespace Weltavex
 {
     /// <summary>
     /// Delayed and repeated callbacks. A timer fires repeat times, delay seconds apart, then calls
-    /// its endCallback; it is dropped without firing once its owner is destroyed. The first
-    /// AddTimer makes a hidden object whose Update runs the timers; it lives through scene loads.
+    /// its endCallback; it is dropped without firing once its owner is destroyed. The scene's
+    /// WTimerManager runs the timers; without one, the first AddTimer makes a hidden one that
+    /// lives through scene loads.
     /// </summary>
     public class WTimerManager : MonoBehaviour
     {
@@ -72,6 +73,11 @@ namespace Weltavex
                 timer.removed = true;
                 timer = null;
             }
+        }
+
+        private void Awake()
+        {
+            _Instance = this;
         }
 
         private void Update()
