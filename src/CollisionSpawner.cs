@@ -404,11 +404,11 @@ namespace Weltavex
                 if (GameManager.CurrGameType != GameManager.GameTypeEnum.Zen)
                 {
                     collision = KPool.Spawn(collision, new Vector3(0, 0, posZ + _planeZ), Quaternion.identity);
-                    Vector3 directionPos = collision.transform.up*currCenterDis;
-                    // The random sign only changes the value passed on as Abs, so it has no effect
-                    // on placement.
+                    // The random sign puts the opening on either side, along the obstacle's up
+                    // axis after its roll.
                     if (Random.Range(0, 2) == 0)
                         currCenterDis *= -1f;
+                    Vector3 directionPos = Quaternion.Euler(posRot)*Vector3.up*currCenterDis;
                     // 若开启教程
                     if (GameManager.ShowTouchGuide &&
                         _collisionIndex < guideCollisionArr.Length)

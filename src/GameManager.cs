@@ -151,6 +151,8 @@ namespace Weltavex
                 return;
             }
             CurrGameType = type;
+            // A fresh bend for each flight, after the type is set (Immersion halves it).
+            CurveManager.Instance.ChangeImmediately();
             ShowTouchGuide = type == GameTypeEnum.TouchGuide;
             Score = 0;
             SingleVoyage = 0f;

@@ -182,9 +182,8 @@ namespace Weltavex {
 					_leftObjY = _midY - _aidYRange;
 					_rightObjY = _midY + _aidYRange;
 				}
-				// Negative unless angleDif is zero, so Update starts the return move on the next
-				// frame it checks.
-				_guideDuration = -Mathf.Abs(angleDif) / PlaneController.Instance.rotationSpeed * 0.5f;
+				// Move lasts half the time the plane needs to roll through the angle at rotationSpeed.
+				_guideDuration = Mathf.Abs(angleDif) / PlaneController.Instance.rotationSpeed * 0.5f;
 			} else {
 				if (yDif > 0) {
 					_leftObjY = _midY - _aidYRange;

@@ -72,14 +72,14 @@ namespace Weltavex {
 		}
 
 		void MusicBtnClicked(MusicItem item) {
-			// Only one preview is tracked; pressing a different track while one plays runs the
-			// stop branch on that track instead of the playing one.
+			// Only one preview is tracked; pressing any track while one plays stops the playing
+			// one.
 			if (_playFlag) {
 				AudioManager.StopMusicInUI();
-				item.normalIcon.DOFade(1, 1f);
-				item.playIcon.DOFade(0, 1f);
-				item.musicBtn.transform.DOKill();
-				item.musicBtn.transform.localEulerAngles = Vector3.zero;
+				_playMusicItem.normalIcon.DOFade(1, 1f);
+				_playMusicItem.playIcon.DOFade(0, 1f);
+				_playMusicItem.musicBtn.transform.DOKill();
+				_playMusicItem.musicBtn.transform.localEulerAngles = Vector3.zero;
 			}
 			else {
 				AudioManager.PlayMusicInUI(item.music.musicEnum);

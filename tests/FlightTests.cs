@@ -44,6 +44,7 @@ namespace Weltavex.Tests
             Assert.True(At<CanvasGroup>("GameWidget/Song").alpha > 0.3f);
             Assert.StartsWith("Void", At<Text>("GameWidget/Song/Name").text);
             Assert.Equal(PlaneController.Instance.gameZSpeed, Plane.position.z, 0);
+            Assert.NotEqual(Vector2.zero, CurvedWorld_Controller.get.Bend);
 
             Fingers(810, 270);
             Engine.Run(0.5f);
@@ -133,15 +134,18 @@ namespace Weltavex.Tests
             var hints = new List<string>();
             var fingerY = new HashSet<float>();
             var left = At<RectTransform>("GameWidget/LeftFinger");
+            float roll = 0f;
             Assert.True(RunUntil(() =>
             {
                 if (hints.LastOrDefault() != hint.text) hints.Add(hint.text);
                 fingerY.Add(left.anchoredPosition.y);
+                roll = Mathf.Max(roll, Mathf.Abs(Mathf.DeltaAngle(0, Plane.eulerAngles.z)));
                 return Score == guide.Length || CurrStatus != Gaming;
             }, 60));
             Assert.Equal(Gaming, CurrStatus);
             Assert.Equal(new[] { Guide.CannotInput, Guide.Up, Guide.Down, Guide.Left, Guide.Right }, hints);
             Assert.True(fingerY.Count > 10);
+            Assert.True(roll > 20f, "rolled " + roll);
             for (int i = 0; i < guide.Length; i++)
             {
                 Transform t = CollisionSpawner.spawnList[i].transform;
@@ -196,6 +200,17 @@ namespace Weltavex.Tests
                 float t = m.z / speed % length;
                 Assert.Contains(beats, b => t > b.time - 0.051f && t < b.time + 0.001f);
             }
+            // The opening sits off the flight line along the obstacle's own up axis, on either side.
+            var sides = new HashSet<bool>();
+            foreach (PlaneCollision c in CollisionSpawner.spawnList.Where(c => c.rotateTrans != null || Get<float>(c, "rotateSpeed") == 0))
+            {
+                Vector3 offset = c.transform.position - new Vector3(0, 0, c.transform.position.z);
+                float along = Vector3.Dot(offset, c.transform.up);
+                Assert.Equal(offset.magnitude, Mathf.Abs(along), 3);
+                Assert.InRange(Mathf.Abs(along), 1f, 5f);
+                sides.Add(along > 0);
+            }
+            Assert.Equal(2, sides.Count);
         }
 
         [Fact]

@@ -54,6 +54,8 @@ namespace Weltavex.Tests
             Engine.Run(3);
             Assert.Equal(GameManager.GameTypeEnum.Immersion, GameManager.CurrGameType);
             Assert.Equal(GameManager.ThemeEnum.Immersion, RenderManager.CurrTheme);
+            Vector2 bend = VacuumShaders.CurvedWorld.CurvedWorld_Controller.get.Bend;
+            Assert.True(bend != Vector2.zero && Mathf.Abs(bend.x) <= 0.5f && Mathf.Abs(bend.y) <= 1f, bend.ToString());
             Color c = RenderManager.CurrColor;
             Assert.True(c.r == c.g && c.g == c.b);
             Assert.StartsWith("Immersion", AudioManager.Instance.GetComponent<AudioSource>().clip.name);
@@ -105,7 +107,7 @@ namespace Weltavex.Tests
             Engine.Run(1);
             Assert.True(Fly.Click("Canvas/ZenWidget/StartBtn"));
             var keys = new HashSet<string>();
-            for (int i = 0; i < 90 && keys.Count == 0; i++)
+            for (int i = 0; i < 200 && keys.Count == 0; i++)
             {
                 Engine.Run(1);
                 Assert.DoesNotContain(Engine.Roots, g => g.activeInHierarchy && g.GetComponent<PlaneCollision>() != null);

@@ -52,7 +52,8 @@ namespace Weltavex.Tests
             Assert.Equal("Void1", Source(1).clip.name);
             Assert.Equal(1f, bg.Find("PlayIcon").GetComponent<Image>().color.a, 3);
             Assert.NotEqual(0f, bg.localEulerAngles.z);
-            Assert.True(ClickRow(0, "Toggle1/MusicBG"));
+            // Another track's button stops the one that plays, and resets that one.
+            Assert.True(ClickRow(0, "Toggle2/MusicBG"));
             Engine.Run(1);
             Assert.False(Source(1).isPlaying);
             Assert.Equal(0f, bg.localEulerAngles.z);
