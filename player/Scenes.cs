@@ -39,8 +39,11 @@ namespace Weltavex.Player
 {
     public static class Scenes
     {
-        // Obstacle parts: width across the tunnel and depth away from the opening, in units.
-        const float W = 60f, L = 30f;
+        // Obstacle parts: width across the tunnel and depth away from the opening, in units. The craft
+        // moves at most 6 units a second up or down (its input is clamped at any sensitivity), so
+        // between two obstacles, or from the start to the first, it stays well within 200 units of
+        // an opening: parts that reach that far leave it no way round.
+        const float W = 400f, L = 200f;
 
         public static void Register()
         {
@@ -163,7 +166,8 @@ namespace Weltavex.Player
             gapClosing.halfYScale = 1f;
 
             var holeRound = Obstacle<HoleRound>(prefabs, Kind.Hole, PlaneCollision.collisionShapeEnum.Round);
-            holeRound.hole = Frame("Hole", holeRound.transform, 1f, 20f);
+            // Init scales the frame by the opening's half size, 0.5 at the least.
+            holeRound.hole = Frame("Hole", holeRound.transform, 1f, 2 * L);
 
             var holeRect = Obstacle<HoleRect>(prefabs, Kind.Hole);
             holeRect.collisionArr = Sides(holeRect.transform, "Side", -(holeRect.minDis - holeRect.disDiff) + L / 2, W, L);
@@ -173,12 +177,13 @@ namespace Weltavex.Player
             holeClosing.halfYScale = 1f;
 
             var laserFixed = Obstacle<LaserFixed>(prefabs, Kind.Laser);
-            laserFixed.laser = Frame("Laser", laserFixed.transform, 1f, 20f);
+            laserFixed.laser = Frame("Laser", laserFixed.transform, 1f, 2 * L);
             laserFixed.scaleFactor = 1f;
 
-            // Four beams of unit size; Init stretches them into a square around the opening.
+            // Four beams, L deep from the opening; Init stretches their width at least 5.5 times into a
+            // square around the opening.
             var laserRect = Obstacle<LaserRect>(prefabs, Kind.Laser);
-            laserRect.laserArr = Sides(laserRect.transform, "Beam", 0f, 1f, 1f);
+            laserRect.laserArr = Sides(laserRect.transform, "Beam", L / 2 - 0.5f, W / 5, L);
 
             var roller = Obstacle<Roller>(prefabs, Kind.StickRoller);
             roller.pedestal = Go("Pedestal", roller.transform).transform;
@@ -207,7 +212,7 @@ namespace Weltavex.Player
             random.rotateTrans = Go("Variants", random.transform).transform;
             Gap(Go("Level", random.rotateTrans).transform, 1.5f);
             Gap(Go("Upright", random.rotateTrans, 0, 0, 0, 90).transform, 1.5f);
-            Frame("Hole", random.rotateTrans, 1.5f, 20f);
+            Frame("Hole", random.rotateTrans, 1.5f, L);
 
             var container = Add<CollisionContainer>("CollisionContainer", null);
             container.levelArr = new[]
@@ -349,6 +354,8 @@ namespace Weltavex.Player
                 light.particle.gameObject.AddComponent<ParticleSystemRenderer>().sharedMaterial = Mat("Aurora");
                 light.smallStar = Particle("SmallStar", light.transform);
                 light.bigStar = Particle("BigStar", light.transform);
+                // Not playing on wake: PolarLight plays them only in Immersion flights.
+                light.particle.Stop(); light.smallStar.Stop(); light.bigStar.Stop();
                 light.checkOther = i == 0;
                 light.colorValueL = 0.1f;
                 light.appearProbobilityL = 0.3f;
@@ -470,7 +477,7 @@ namespace Weltavex.Player
             shields.Add(Btn("Shield", immersion.transform, null, 0, 0, 1136, 640).GetComponent<Image>());
             immersion.hintButton = Btn("HintBtn", immersion.transform, null, 500, 260);
             immersion.hintBg = Rect("HintBg", immersion.transform, 0, 76, 600, 200);
-            Label(immersion.hintBg, "");
+            Label(immersion.hintBg, "Immersion: a calm flight through a grey tunnel, with its own music and polar lights.");
             immersion.startBtn = Btn("StartBtn", immersion.transform, "Start", 0, -100);
             immersion.startBtn.gameObject.AddComponent<CanvasGroup>();
             immersion.startBtn.gameObject.AddComponent<Animator>();

@@ -85,6 +85,16 @@ namespace Weltavex.Tests
         }
 
         [Fact]
+        public void CraftHeldUpwardCannotFlyRoundTheObstacles()
+        {
+            Fly.Boot(3);
+            Fly.Click("Canvas/MainWidget/StartBtn");
+            Fingers(1000, 1000);
+            Assert.True(RunUntil(() => CurrStatus != Gaming, 60));
+            Assert.True(Plane.position.y > 50f && Score <= 2, Plane.position + " score " + Score);
+        }
+
+        [Fact]
         public void PauseStopsTheFlightPlayResumesAndExitEndsIt()
         {
             Fly.Boot(5);
