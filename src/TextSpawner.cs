@@ -126,7 +126,7 @@ namespace Weltavex
             }
 
             TextSpawner._SpawnTextFlag = false;
-            this._aboutEndTimer = null;
+            WTimerManager.RemoveTimer(ref this._aboutEndTimer);
             this._aboutPieceIndex = 0;
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GameDataEditor;
 using UnityEngine;
 using UnityEngine.UI;
@@ -179,6 +180,19 @@ namespace Weltavex.Tests
                 Assert.True(Until(() => GameManager.CurrStatus == GameManager.GameStatusEnum.Idle, 90));
                 Assert.Equal(ended ? 1 : 0, Social.Calls.Count(c => c == "ReportProgress achievement_curtain 100"));
             }
+
+            // Credits left after their end timer was added don't end the next flight.
+            Fly.Boot(4);
+            Assert.True(Fly.Click(M + "SettingsIcon/SettingsBtn"));
+            Assert.True(Fly.Click("Canvas/SettingWidget/AboutBtn"));
+            var spawner = Engine.FindPath("TextSpawner").GetComponent<TextSpawner>();
+            var endTimer = typeof(TextSpawner).GetField("_aboutEndTimer", BindingFlags.Instance | BindingFlags.NonPublic);
+            Assert.True(Until(() => endTimer.GetValue(spawner) != null, 60));
+            Exit();
+            Assert.True(Fly.Click(M + "StartBtn"));
+            Engine.Run(spawner.aboutEndDelay + 2f);
+            Assert.Equal(GameManager.GameStatusEnum.Gaming, GameManager.CurrStatus);
+            Assert.Equal(GameManager.GameTypeEnum.Normal, GameManager.CurrGameType);
         }
 
         [Fact]
