@@ -325,9 +325,8 @@ namespace Weltavex.Player
             render.particleCFGArr = new[]
             {
                 ThemeParticles(dust, Theme.Void), ThemeParticles(stars, Theme.Hope), ThemeParticles(snow, Theme.Immersion),
-                // In a flight the track picks them: each track its theme's, and rain for EX.
-                MusicParticles(dust, Track.Void1, Track.Void2), MusicParticles(stars, Track.Hope1, Track.Hope2),
-                MusicParticles(snow, Track.Immersion1, Track.Immersion2), MusicParticles(Particle("Rain", particles), Track.EX1, Track.EX2),
+                // The track's own, beside the theme's: rain for EX.
+                MusicParticles(Particle("Rain", particles), Track.EX1, Track.EX2),
             };
             // Red, orange, yellow, green, cyan, blue, purple, white: two ends of each slot's range.
             float[,] c =

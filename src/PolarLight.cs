@@ -86,6 +86,9 @@ namespace Weltavex
         private static int _BottomColorHash;
 
         private PolarLight _theOther;
+        private WTimerManager.Timer _moveTimer;
+        private WTimerManager.Timer _sizeTimer;
+        private WTimerManager.Timer _colorTimer;
         
         private void GameStatusHandler(GameManager.GameStatusEnum status)
         {
@@ -100,6 +103,10 @@ namespace Weltavex
                     break;
                 case GameManager.GameStatusEnum.Ending:
                     ParticleStop();
+                    // The pending steps go with the flight; Play starts new chains in the next one.
+                    WTimerManager.RemoveTimer(ref _moveTimer);
+                    WTimerManager.RemoveTimer(ref _sizeTimer);
+                    WTimerManager.RemoveTimer(ref _colorTimer);
                     break;
             }
         }
@@ -204,9 +211,8 @@ namespace Weltavex
                     Vector3 targetRot = Vector3.forward * UnityEngine.Random.Range(-rotRange, rotRange);
                     bool checkOver = false;
 
-                    // This dereferences _theOther, so at least two PolarLight instances must have
-                    // run Start before any of them moves.
-                    if (_theOther.particle.isPlaying&& checkOther) //手动设置需要的
+                    // A lone light has no other to keep clear of.
+                    if (checkOther && _theOther != null && _theOther.particle.isPlaying) //手动设置需要的
                     {
                         float relativeAngle = Mathf.DeltaAngle(transform.eulerAngles.z, _theOther.transform.eulerAngles.z);
                         //解决与另一侧夹角限制问题
@@ -253,7 +259,7 @@ namespace Weltavex
                 // Move reschedules itself with the same random duration as its tweens, so the next
                 // change starts as the previous one ends; the chain ends once status leaves
                 // Gaming.
-                WTimerManager.AddTimer(duration, Move, this);
+                _moveTimer = WTimerManager.AddTimer(duration, Move, this);
             }
         }
 
@@ -268,7 +274,7 @@ namespace Weltavex
             DOTween.To(() => _startSizeFactor, x => _startSizeFactor = x, sizeFactor, duration);
             if (GameManager.CurrStatus == GameManager.GameStatusEnum.Gaming)
             {
-                WTimerManager.AddTimer(duration, ChangeStartSize, this);
+                _sizeTimer = WTimerManager.AddTimer(duration, ChangeStartSize, this);
             }
         }
 
@@ -305,7 +311,7 @@ namespace Weltavex
                 }
                 if (GameManager.CurrStatus == GameManager.GameStatusEnum.Gaming)
                 {
-                    WTimerManager.AddTimer(duration, ChangeColor, this);
+                    _colorTimer = WTimerManager.AddTimer(duration, ChangeColor, this);
                 }          
             }
             else //Immersion外的主题，停止粒子的发射和播放
@@ -328,11 +334,11 @@ namespace Weltavex
         {
             if (_theOther == null)
             {
-                // The first other entry in the list is taken and kept for the rest of this
-                // instance's life.
+                // The first other live entry in the list is taken and kept until it is destroyed;
+                // lights of a scene that is gone stay in the list but are skipped.
                 for (int i = 0; i < _LightList.Count; i++)
                 {
-                    if (_LightList[i] != this)
+                    if (_LightList[i] != this && _LightList[i] != null)
                     {
                         _theOther = _LightList[i];
                         break;

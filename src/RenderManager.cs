@@ -149,7 +149,13 @@ namespace Weltavex
 
         private Tween _fogEndTween;
 
+        private Tween _fogColorTween;
+
+        private Tween _backgroundColorTween;
+
         private List<int> _lastParticleList = new List<int>();
+
+        private List<int> _lastMusicParticleList = new List<int>();
 
         private static float _ValueHigh;
 
@@ -195,12 +201,16 @@ namespace Weltavex
                 this._fxPro.Init(false);
             }
 
-            // A tween leaves black unscaled, because black times the scale is still black.
+            // A running colour tween is killed first, so an older, longer one cannot finish last
+            // on the previous tint. A tween leaves black unscaled, because black times the scale
+            // is still black.
+            this._fogColorTween?.Kill();
+            this._backgroundColorTween?.Kill();
             if (duration > 0f)
             {
-                DOTween.To(() => RenderSettings.fogColor, delegate(Color x) { RenderSettings.fogColor = x; },
+                this._fogColorTween = DOTween.To(() => RenderSettings.fogColor, delegate(Color x) { RenderSettings.fogColor = x; },
                     color * this._currCFG.fogColorScale, duration).SetEase(Ease.InSine);
-                DOTween
+                this._backgroundColorTween = DOTween
                     .To(() => Camera.main.backgroundColor,
                         delegate(Color x) { Camera.main.backgroundColor = x; },
                         color * this._currCFG.fogColorScale, duration)
@@ -253,15 +263,16 @@ namespace Weltavex
         }
 
         /// <summary>
-        /// Diffs against the previous set so only systems that change state get toggled. The passed
-        /// list is kept as the new baseline by reference, so the caller must not change it
-        /// afterwards.
+        /// Diffs against the previous set of the same group (theme-driven or music-driven) so only
+        /// systems that change state get toggled, and one group never turns off the other's. The
+        /// passed list is kept as the group's new baseline by reference, so the caller must not
+        /// change it afterwards.
         /// </summary>
-        private void ChangeParticle(List<int> list)
+        private void ChangeParticle(List<int> list, ref List<int> lastList)
         {
-            for (int i = 0; i < this._lastParticleList.Count; i++)
+            for (int i = 0; i < lastList.Count; i++)
             {
-                int num = this._lastParticleList[i];
+                int num = lastList[i];
                 if (!list.Contains(num))
                 {
                     for (int j = 0; j < this.particleCFGArr[num].particleArr.Length; j++)
@@ -274,7 +285,7 @@ namespace Weltavex
             for (int k = 0; k < list.Count; k++)
             {
                 int num2 = list[k];
-                if (!this._lastParticleList.Contains(num2))
+                if (!lastList.Contains(num2))
                 {
                     for (int l = 0; l < this.particleCFGArr[num2].particleArr.Length; l++)
                     {
@@ -283,7 +294,7 @@ namespace Weltavex
                 }
             }
 
-            this._lastParticleList = list;
+            lastList = list;
         }
 
         /// <summary>
@@ -309,7 +320,7 @@ namespace Weltavex
                 }
             }
 
-            this.ChangeParticle(list);
+            this.ChangeParticle(list, ref this._lastParticleList);
         }
 
         private void ChangeParticleColor(Color color)
@@ -428,7 +439,7 @@ namespace Weltavex
                 }
             }
 
-            this.ChangeParticle(list);
+            this.ChangeParticle(list, ref this._lastMusicParticleList);
         }
 
         private void QualityChangeHandler(KQuality.QualityEnum quality)

@@ -123,10 +123,12 @@ namespace Weltavex
                 float k = (h2wRatio - 0.563f) / 0.187f;
                 Scaler.matchWidthOrHeight = Mathf.Lerp(0.5f, 0f, k);
             }
-            // These factors come from scaleFactor, which may still show the previous match until
-            // the canvas updates.
-            UIToScreenFactor = Canvas.scaleFactor;
-            ScreenToUIFactor = 1f / Canvas.scaleFactor;
+            // Canvas.scaleFactor shows the new match only once the scaler next updates, so the
+            // factor is worked out here from the new match, as the scaler's screen-size rule does.
+            Vector2 reference = Scaler.referenceResolution;
+            UIToScreenFactor = Mathf.Pow(2f, Mathf.Lerp(Mathf.Log(Screen.width / reference.x, 2f),
+                Mathf.Log(Screen.height / reference.y, 2f), Scaler.matchWidthOrHeight));
+            ScreenToUIFactor = 1f / UIToScreenFactor;
             // For example, at a 0.5 ratio this is log10(20) minus 0.063, about 1.238.
             ObjectOnUIScale = (Mathf.Log(10f * Screen.width / Screen.height, 10) - Mathf.Abs(h2wRatio - 0.563f));
         }

@@ -81,6 +81,54 @@ namespace Weltavex.Tests
             Assert.Equal(GameManager.ThemeEnum.Void, RenderManager.CurrTheme);
         }
 
+        // The scene's two polar lights, sure to show and changing colour every 3 s, then an
+        // Immersion flight started from the menu.
+        static PolarLight[] ImmersionFlight()
+        {
+            PiecesManager.UnlockPiece("Void_01");
+            MainWidget.Instance.Open();
+            PolarLight[] lights = Fly.Find("PolarLights").GetComponentsInChildren<PolarLight>();
+            foreach (PolarLight light in lights)
+            {
+                light.appearProbobilityL = 1f;
+                light.colorDurationL = light.colorDurationH = 3f;
+            }
+            Assert.True(Fly.Click("Canvas/MainWidget/ImmersionIcon/ImmersionBtn"));
+            Engine.Run(1.5f);
+            Assert.True(Fly.Click("Canvas/ImmersionWidget/StartBtn"));
+            return lights;
+        }
+
+        [Fact]
+        public void PolarLightsPairWithLiveLightsOnlyAndRestOnceTheFlightEnds()
+        {
+            // A scene loaded again: the lights of the one before are gone.
+            Fly.Boot();
+            Fly.Boot();
+            PolarLight[] lights = ImmersionFlight();
+            Engine.Run(5);
+            var other = typeof(PolarLight).GetField("_theOther", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Assert.Same(lights[1], other.GetValue(lights[0]));
+            Assert.Same(lights[0], other.GetValue(lights[1]));
+            // The colour step due at 6 s comes after the flight has ended.
+            GameManager.End("Exit");
+            Engine.Run(1.5f);
+            Assert.All(lights, l => Assert.False(l.particle.isPlaying));
+            Engine.Run(1);
+            Assert.Equal(GameManager.GameStatusEnum.Idle, GameManager.CurrStatus);
+            Assert.All(lights, l => Assert.False(l.particle.isPlaying));
+
+            // A lone light keeps moving.
+            Fly.Boot();
+            Object.Destroy(Fly.Find("PolarLights/PolarLight2"));
+            Transform lone = ImmersionFlight()[0].transform;
+            Engine.Run(10);
+            Vector3 pose = lone.localPosition + lone.localEulerAngles;
+            Engine.Run(10);
+            Assert.Equal(GameManager.GameStatusEnum.Gaming, GameManager.CurrStatus);
+            Assert.NotEqual(pose, lone.localPosition + lone.localEulerAngles);
+        }
+
         [Fact]
         public void ZenStartsOnlyOnceUnlockedThenFliesWithoutObstacles()
         {

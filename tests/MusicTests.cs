@@ -140,8 +140,11 @@ namespace Weltavex.Tests
 
             do AudioManager.PlayFlightMusic(GameManager.GameTypeEnum.Normal);
             while (!Source(0).clip.name.StartsWith("EX"));
+            // The track's particles come beside the theme's, and a theme change keeps them.
             Assert.True(Fly.Find("Follow/Particles/Rain").activeSelf);
-            Assert.False(Fly.Find("Follow/Particles/Dust").activeSelf);
+            Assert.True(Fly.Find("Follow/Particles/Dust").activeSelf);
+            RenderManager.ChangeTheme(GameManager.ThemeEnum.Void);
+            Assert.True(Fly.Find("Follow/Particles/Rain").activeSelf);
         }
     }
 }

@@ -250,7 +250,8 @@ namespace Weltavex.Tests
         [Fact]
         public void ThemesUpToHopeCycleInOrderAndWrap()
         {
-            Fly.Boot(6);
+            // Themes change while the menu's first 1.2 s colour fade still runs.
+            Fly.Boot(6, seconds: 0.2f);
             RenderManager.NextTheme();
             Assert.Equal(GameManager.ThemeEnum.Void, RenderManager.CurrTheme);
             PiecesManager.UnlockPiece("Void_01");
@@ -265,6 +266,9 @@ namespace Weltavex.Tests
             }
             Assert.Equal(new[] { GameManager.ThemeEnum.Hope, GameManager.ThemeEnum.Void, GameManager.ThemeEnum.Hope, GameManager.ThemeEnum.Void }, seen);
             Assert.Equal(0, PlayerPrefs.GetInt("Theme", -1));
+            Engine.Run(1.5f);
+            Assert.Equal(RenderManager.CurrColor * 0.75f, RenderSettings.fogColor);
+            Assert.Equal(RenderManager.CurrColor * 0.75f, Camera.main.backgroundColor);
         }
 
         [Fact]
