@@ -378,8 +378,8 @@ namespace Weltavex
                 float aveAngle = angle1 + angle2 * 0.5f;
                 Vector3 move = CalPos(aveAngle, target.distanceXY);
 
-                sq.Append(trans.DOLocalMove(move, transformDuration * 0.5f)).SetEase(Ease.Linear);
-                sq.Append(trans.DOLocalMove(CalPos(target.angleZ, target.distanceXY), transformDuration * 0.5f)).SetEase(Ease.Linear);
+                sq.Append(trans.DOLocalMove(move, transformDuration * 0.5f).SetEase(Ease.Linear));
+                sq.Append(trans.DOLocalMove(CalPos(target.angleZ, target.distanceXY), transformDuration * 0.5f).SetEase(Ease.Linear));
                 sq.SetEase(Ease.InOutQuad);
             }
             else

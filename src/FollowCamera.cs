@@ -67,6 +67,11 @@ namespace Weltavex
             _camLocalPos = _cam.localPosition;
         }
 
+        void OnDestroy()
+        {
+            GameManager.GameStatusChange -= GameStatusChangeHandler;
+        }
+
         /// <summary>
         /// Lerp factors apply per physics step, so the smoothing depends on the fixed timestep, not
         /// the frame rate.

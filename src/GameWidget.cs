@@ -277,6 +277,11 @@ namespace Weltavex {
 			_playBtnAnimator = playBtn.GetComponentInChildren<Animator>();
 		}
 
+		void OnDestroy() {
+			GameManager.GameStatusChange -= GameStatusChangeHandler;
+			GameManager.GamePause -= GamePauseHandler;
+		}
+
 		void Update() {
 			if (GameManager.CurrStatus == GameManager.GameStatusEnum.Gaming && GameManager.ShowTouchGuide && CollisionSpawner.Instance.currCollision != null) {
 				// A new target is only computed once it comes within 60 units ahead in z.

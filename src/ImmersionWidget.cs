@@ -116,7 +116,7 @@ namespace Weltavex {
 
 			// If the new angle is within 45 degrees of the other line's last angle, push it
 			// further so the two lines do not move together.
-			if (Mathf.DeltaAngle(angle, lastAngle) < 45) {
+			if (Mathf.Abs(Mathf.DeltaAngle(angle, lastAngle)) < 45) {
 				angle += Random.Range(45, angleH);
 			}
 

@@ -36,11 +36,12 @@ namespace Weltavex {
 		public void Open() {
 			_cg.DOFade(1, 0.5f);
 			_cg.blocksRaycasts = true;
-			if (_seq == null) {
-				_seq = DOTween.Sequence();
+			// A started sequence takes no new steps, so each Open ends the last pulse and builds
+			// the looping fade-in, fade-out and pause afresh.
+			if (_seq != null) {
+				_seq.Kill();
 			}
-			// The sequence is created once and appended to on every Open, so each reopen adds
-			// another fade-in, fade-out and pause to the looping pulse.
+			_seq = DOTween.Sequence();
 			loadingCG.DOKill();
 			_seq.Append(loadingCG.DOFade(1, fadeInDuration).SetEase(fadeInEase));
 			_seq.Append(loadingCG.DOFade(0, fadeOutDuration).SetEase(fadeOutEase));

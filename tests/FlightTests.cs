@@ -217,7 +217,8 @@ namespace Weltavex.Tests
                 Vector3 offset = c.transform.position - new Vector3(0, 0, c.transform.position.z);
                 float along = Vector3.Dot(offset, c.transform.up);
                 Assert.Equal(offset.magnitude, Mathf.Abs(along), 3);
-                Assert.InRange(Mathf.Abs(along), 1f, 5f);
+                // Rotation leaves float error on an opening at the 1-unit limit.
+                Assert.InRange(Mathf.Abs(along), 0.9999f, 5.0001f);
                 sides.Add(along > 0);
             }
             Assert.Equal(2, sides.Count);

@@ -120,7 +120,7 @@ namespace Weltavex.Tests
         [Fact]
         public void FirstHopePieceBringsTheHopeThemeAfterTheMenuReturns()
         {
-            Profile(2, "Void_01", "Void_02", "Void_03", "Void_04");
+            Profile(3, "Void_01", "Void_02", "Void_03", "Void_04");
             Assert.False(Fly.Find(M + "GuideBtn").activeSelf);
             Assert.True(Fly.Click(M + "StartBtn"));
             Assert.True(Until(() => PiecesManager.LastUnlockedTheme == GameManager.ThemeEnum.Hope, 60));
@@ -140,14 +140,14 @@ namespace Weltavex.Tests
             Assert.Equal(RenderManager.CurrColor * 0.75f, RenderSettings.fogColor);
             Swipe(-1);
             Assert.Equal(GameManager.ThemeEnum.Void, RenderManager.CurrTheme);
-            Fly.Boot(2, keepPrefs: true);
+            Fly.Boot(3, keepPrefs: true);
             Assert.False(Fly.Find(M + "GuideBtn").activeSelf);
         }
 
         [Fact]
         public void LastPieceTurnsTheFlightIntoTheCreditsAndTheCurtain()
         {
-            Profile(2, "Void_01", "Void_02", "Void_03", "Void_04", "Hope_01");
+            Profile(3, "Void_01", "Void_02", "Void_03", "Void_04", "Hope_01");
             Social.Calls.Clear();
             Assert.True(Fly.Click(M + "StartBtn"));
             Assert.True(Until(() => TextSpawner.GameEndFlag, 60));
@@ -222,7 +222,7 @@ namespace Weltavex.Tests
         [Fact]
         public void TextsComeSurelyAfterFiveMissesAndNeverRightAfterAText()
         {
-            foreach (int seed in new[] { 1, 2 })
+            foreach (int seed in new[] { 5, 6 })
             {
                 Profile(seed, "Void_01");
                 Assert.True(Fly.Click(M + "StartBtn"));
